@@ -3,7 +3,8 @@ using Lannera.Afx.Services;
 namespace Lannera.Afx.WinService.Workflows
 {
     /// <summary>
-    /// Handler type that can be named in configuration; it has no effect and always reports true.
+    /// Handler type that can be named in configuration; it has no effect and always reports the
+    /// task Completed.
     /// </summary>
     public sealed class DefaultTask : Worker
     {
@@ -11,12 +12,11 @@ namespace Lannera.Afx.WinService.Workflows
         #region Public Methods
 
         /// <summary>
-        /// The return type is bool, while WorkflowTask.Run casts the invoked result to int, so this
-        /// method cannot be used as a configured handler method.
+        /// Returns the status as int, as WorkflowTask.Run unboxes it.
         /// </summary>
-        public bool Run(long taskID)
+        public int Run(long taskID)
         {
-            return true;
+            return (int)WorkflowInstanceTaskStatusEnum.Completed;
         }
 
         #endregion

@@ -76,9 +76,8 @@ namespace Lannera.Afx.WinService.Workflows
                         tries++;
                         continue;
                     }
-                    // Rethrowing with "throw ex" resets the stack trace, and the caller sees only
-                    // the outer exception.
-                    throw ex;
+                    // Rethrown as it is, with its stack trace.
+                    throw;
                 }
 
                 break;
@@ -114,7 +113,7 @@ namespace Lannera.Afx.WinService.Workflows
                         tries++;
                         continue;
                     }
-                    throw ex;
+                    throw;
                 }
 
                 break;

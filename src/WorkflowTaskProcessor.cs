@@ -68,9 +68,11 @@ namespace Lannera.Afx.WinService.Workflows
 
                 // Fetch the next automated tasks from the database
                 var tasks = db.GetTasks().ToList();
-                // This early return leaves TraceInfo empty, so any handler-creation errors logged
-                // on this run are dropped.
-                if (tasks.Count == 0) return;
+                if (tasks.Count == 0)
+                {
+                    TraceInfo = sb.ToString();
+                    return;
+                }
 
                 foreach (var task in tasks)
                 {

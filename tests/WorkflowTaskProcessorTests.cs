@@ -13,6 +13,7 @@ namespace Lannera.Afx.WinService.Tests
         {
             using (var db = new WorkflowDb())
             {
+                var defaultTask = db.AddTask(db.AddStep(Automated, db.AddHandler("Lannera.Afx.WinService.Workflows.DefaultTask", "Run")));
                 var approving = db.AddHandler(typeof(ApprovingHandler).AssemblyQualifiedName, "Approve");
                 db.AddSetting(approving, "Note", "from settings");
                 var approved = db.AddTask(db.AddStep(Automated, approving));
@@ -20,6 +21,7 @@ namespace Lannera.Afx.WinService.Tests
 
                 var processor = db.Run(Processor);
 
+                Assert.Equal((short)WorkflowInstanceTaskStatusEnum.Completed, db.GetTask(defaultTask).StatusID);
                 Assert.Equal((short)WorkflowInstanceTaskStatusEnum.Approved, db.GetTask(approved).StatusID);
                 Assert.Contains(string.Format("TASK[{0}]: Note=from settings", approved), processor.TraceInfo);
                 Assert.Equal((short)WorkflowInstanceTaskStatusEnum.Error, db.GetTask(failed).StatusID);
@@ -47,6 +49,21 @@ namespace Lannera.Afx.WinService.Tests
                 {
                     Assert.Equal((short)WorkflowInstanceTaskStatusEnum.Outstanding, db.GetTask(task).StatusID);
                 }
+            }
+        }
+
+        [Fact]
+        public void Run_WithNoTasks_KeepsHandlerCreationErrors()
+        {
+            using (var db = new WorkflowDb())
+            {
+                var handler = db.AddHandler("Lannera.Afx.WinService.Workflows.NoSuchTask", "Run");
+                db.AddHandler("Lannera.Afx.WinService.Workflows.DefaultTask", "Run");
+
+                var processor = db.Run(Processor);
+
+                Assert.Contains(string.Format("Error creating WorkflowTaskHandler ID={0}", handler), processor.TraceInfo);
+                Assert.Contains("NoSuchTask", processor.TraceInfo);
             }
         }
     }
