@@ -63,16 +63,15 @@ namespace Lannera.Afx.WinService.Workflows
                 }
                 catch (Exception ex)
                 {
-                    var innerEx = GetInnermostMessage(ex);
-                    error = innerEx;
+                    var innerMessage = GetInnermostMessage(ex);
+                    error = innerMessage;
                     // Deadlock detection matches message text. The call is retried up to 5 times,
                     // so at most 6 attempts are made, with a random wait of 2 to 4 seconds before
                     // each retry.
-                    if (!string.IsNullOrEmpty(innerEx) && innerEx.ToLower().Contains("deadlock") && tries < 5)
+                    if (!string.IsNullOrEmpty(innerMessage) && innerMessage.ToLower().Contains("deadlock") && tries < 5)
                     {
                         // A new Random is created on each retry. It is seeded from the clock.
-                        Random rnd = new Random();
-                        Thread.Sleep(rnd.Next(2000, 4000));
+                        Thread.Sleep(new Random().Next(2000, 4000));
                         tries++;
                         continue;
                     }
@@ -104,12 +103,11 @@ namespace Lannera.Afx.WinService.Workflows
                 }
                 catch (Exception ex)
                 {
-                    var innerEx = GetInnermostMessage(ex);
-                    error = innerEx;
-                    if (!string.IsNullOrEmpty(innerEx) && innerEx.ToLower().Contains("deadlock") && tries < 5)
+                    var innerMessage = GetInnermostMessage(ex);
+                    error = innerMessage;
+                    if (!string.IsNullOrEmpty(innerMessage) && innerMessage.ToLower().Contains("deadlock") && tries < 5)
                     {
-                        Random rnd = new Random();
-                        Thread.Sleep(rnd.Next(2000, 4000));
+                        Thread.Sleep(new Random().Next(2000, 4000));
                         tries++;
                         continue;
                     }
