@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using Lannera.Afx.Services;
+using Lannera.Afx.WinService.Workflows;
 
 namespace Lannera.Afx.WinService.Tests
 {
@@ -49,7 +50,7 @@ namespace Lannera.Afx.WinService.Tests
                 stepTypeID, handlerID, canAutoExpire);
         }
 
-        public long AddTask(long stepID, short statusID = 1, DateTime? dateDue = null)
+        public long AddTask(long stepID, short statusID = (short)WorkflowInstanceTaskStatusEnum.Outstanding, DateTime? dateDue = null)
         {
             return Execute("INSERT INTO WorkflowInstanceTask (WorkflowInstanceID, WorkflowInstanceTaskStatusID, WorkflowTemplateStepID, DateDue, AssignedToID, CreatedByID, UpdatedByID) VALUES (1, @p0, @p1, @p2, 1, 1, 1)",
                 statusID, stepID, dateDue);
